@@ -558,7 +558,7 @@ public class Character : MonoBehaviour
         pato.GetComponent<Animator>().SetBool("Jump", false);
     }
 
-    private void BlinkPocoyo()
+    private void BlinkCharacter()
     {
         if (GetComponent<SpriteRenderer>().enabled)
         {
@@ -968,6 +968,7 @@ public class Character : MonoBehaviour
         
         gameObject.SetActive(true);
         mainCamera.GetComponent<CameraFollowCharacter>().enabled = true;
+        StartCoroutine(StartBlinkCharacter("pocoyo", 0f));
 
         // Bombs from the last attempt are removed, leaving the first child that the spawner keeps.
         for (int j = 1; j < bombsContainer[level - 1].transform.childCount; j++)    //Recorremos todas las bombas

@@ -45,6 +45,7 @@ public class HudManager : MonoBehaviour
 		levelsToUse = new List<int>();
 		level = ChooseLevel();
 		levelLoader = GetComponent<LevelLoader>();
+		levelLoader.loadLevel(level);
 		seconds = 0;
 	}
 

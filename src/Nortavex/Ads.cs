@@ -379,6 +379,8 @@ public class Ads
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         Debug.Log( "VIDEO FAILED " + args.Message);  
+        if( m_VideoRewardFailed != null)
+            m_VideoRewardFailed();
     }
 
     public void HandleRewardBasedVideoOpened(object sender, EventArgs args)
