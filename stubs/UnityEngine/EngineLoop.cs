@@ -55,6 +55,8 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll(); Input.Clear(); Time.Clear(); LayerMask.Clear(); Camera.all.Clear(); Physics2D.Clear();
 			Application.OpenedURLs.Clear();
 			Application.QuitRequested = false;
+			Application.systemLanguage = SystemLanguage.English;
+			Screen.width = 1080; Screen.height = 1920; Screen.dpi = 320f;
 		}
 
 		public static GameObject MakePrefab(GameObject go)
