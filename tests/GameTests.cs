@@ -338,4 +338,75 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Assert.Equal(total + 200, PlayerPrefs.GetInt("LastScoreGame3"));
 		Assert.Equal(total + 200, PlayerPrefs.GetInt("MaxScoreGame3"));
 	}
+
+	[Fact]
+	public void FireAndLaserLastTheirTenSecondsWhileTheBlinkPulsesOnABackground()
+	{
+		var ball = Ball();
+		var background = Play.Get<Background>("Background");
+		Assert.Contains(background.GetComponent<SpriteRenderer>().sprite, background.backgrounds);
+		Play.Do("click TutorialButton", "wait 3.1");
+		var hud = ball.hudManager;
+		var manager = Play.Get<PowerUpManager>("HudManager");
+		manager.probability = 0;
+		manager.ActivatePowerUp(PowerUpManager.FIRE);
+		manager.ActivatePowerUp(PowerUpManager.LASER);
+		Assert.True(Shown("Ball/Fire"));
+		var alphas = new List<float>();
+		for (int i = 0; i < 40; i++) { Play.Do("wait 0.1"); alphas.Add(Play.Get<CanvasGroup>("Blink").alpha); }
+		Assert.Contains(1f, alphas);
+		Assert.True(alphas.Count(a => a == 0f) > 5);
+
+		var block = Blocks().OrderBy(b => b.transform.position.y).First();
+		int count = hud.levelLoader.block_count, points = hud.score;
+		ball.transform.position = block.transform.position - new Vector3(0, 7, 0);
+		Play.Do("wait 0.05");
+		Assert.False(block.GetComponent<SpriteRenderer>().enabled);
+		Assert.Equal(count - 1, hud.levelLoader.block_count);
+		Assert.Equal(points, hud.score);
+		Assert.True(Play.Until(() => Shown("Laser(Clone)"), 2));
+
+		Play.Do("wait 6.2");
+		Assert.False(Shown("Ball/Fire"));
+		Assert.False(Shown("Blink"));
+		Play.Do("wait 2.1");
+		Assert.False(Shown("Laser(Clone)"));
+	}
+
+	[Fact]
+	public void BombsRollUntilFrozenAndPowerUpsSwapTheCharacterUntilTheirAnimationsEnd()
+	{
+		Play.Start("--scene", "Juego3", "--seed", "1");
+		var pocoyo = Play.Find("Pocoyo");
+		Play.Do("click TutorialButton", "wait 3.5");
+		var bomb = Play.Find("BombOrigin(Clone)/Bomb");
+		Play.Do("wait 0.5");
+		Assert.Equal(30f, Mathf.Abs(bomb.GetComponent<Rigidbody2D>().velocity.x), 1);
+
+		pocoyo.transform.position = Play.Find("PowerUp1").transform.position;
+		Play.Do("wait 0.1");
+		Assert.True(Shown("Pocoyo/Elly"));
+		Assert.Equal("50", Play.Text("ScoreText"));
+		bomb.transform.position = pocoyo.transform.position + new Vector3(16, 0, 0);
+		bomb.GetComponent<Rigidbody2D>().velocity = new Vector2(-30, 0);
+		Play.Do("wait 0.1");
+		Assert.False(bomb.GetComponent<SpriteRenderer>().enabled);
+		Assert.True(Shown("Live3"));
+		Play.Do("send Elly EllyEndAnimation");
+		Assert.False(Shown("Pocoyo/Elly"));
+		Assert.True(pocoyo.GetComponent<SpriteRenderer>().enabled);
+
+		pocoyo.transform.position = Play.Find("PowerUp2").transform.position;
+		Play.Do("wait 0.1");
+		Assert.True(Shown("Pocoyo/Pato"));
+		Assert.Equal("100", Play.Text("ScoreText"));
+		Play.Do("send Pato PatoyEndAnimation");
+		Assert.False(Shown("Pocoyo/Pato"));
+
+		Play.Do("wait 10");
+		var rolling = Play.Find("BombOrigin(Clone)/Bomb");
+		HopOntoMinion(pocoyo, 1);
+		Assert.False(rolling.GetComponent<Bomb>().enabled);
+		Assert.False(rolling.GetComponent<Rigidbody2D>().simulated);
+	}
 }
