@@ -13,6 +13,8 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 	{
 		this.score = score;
 		while (MobileAds.CloseAd()) { }
+		// A fresh wrapper each test, as on a new launch: Home itself must request the ads.
+		typeof(SAdsManager).GetField("ads", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	static AudioSource Music()
@@ -171,9 +173,9 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 		Assert.Null(Play.Find("ButtonBuy"));
 	}
 
-	void StartGameOver(string lastScore)
+	void StartGameOver(string lastScore, string server = null)
 	{
-		Play.Start("--scene", "Home", "--server", score.Server.Url, "--lang", "en");
+		Play.Start("--scene", "Home", "--server", server ?? score.Server.Url, "--lang", "en");
 		PlayerPrefs.SetInt("GameID", 2);
 		PlayerPrefs.SetInt("LastScoreGame2", int.Parse(lastScore));
 		PlayerPrefs.SetInt("MaxScoreGame2", 900);
@@ -218,6 +220,23 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 		Play.Do("click ButtonCloseWarning");
 		Assert.Null(Play.Find("BadWordsWarning"));
 		Assert.True(Play.Get<Button>("ButtonSend").interactable);
+	}
+
+	[Fact]
+	public void AnUnreachableServerComesBackAsAnErrorAndLeavesGameOverAsItIs()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		string closed = "http://localhost:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		StartGameOver("20", closed);
+		string error = null;
+		ConnectionManager.instance.CallWebservice(ConnectionManager.instance.GetUrl("sql.php"), new WWWForm(), (text, e) => error = e);
+		Play.Do("type NickInput ann", "click ButtonSend");
+		Assert.True(Play.Until(() => error != null));
+		Assert.NotEmpty(error);
+		Assert.True(Play.Scene("GameOver"));
+		Assert.False(Play.Get<Button>("ButtonSend").interactable);
 	}
 
 	string Scores(string game)
