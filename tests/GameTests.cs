@@ -175,6 +175,10 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Play.Do("wait 2.5");
 		Assert.Equal(new Vector3(-290, -165, 0), pocoyo.transform.position);
 		Assert.Equal("03:00", Play.Text("TimerText"));
+		var look = pocoyo.GetComponent<SpriteRenderer>();
+		Assert.True(Play.Until(() => !look.enabled, 1));
+		Play.Do("wait 2");
+		Assert.True(look.enabled);
 
 		HopOntoMinion(pocoyo, 1);
 		Play.Do("wait 4");
