@@ -360,6 +360,7 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		for (int i = 0; i < 40; i++) { Play.Do("wait 0.1"); alphas.Add(Play.Get<CanvasGroup>("Blink").alpha); }
 		Assert.Contains(1f, alphas);
 		Assert.True(alphas.Count(a => a == 0f) > 5);
+		Assert.True(Shown("Obstacle(Clone)"));
 
 		var block = Blocks().OrderBy(b => b.transform.position.y).First();
 		int count = hud.levelLoader.block_count, points = hud.score;
@@ -375,6 +376,9 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Assert.False(Shown("Blink"));
 		Play.Do("wait 2.1");
 		Assert.False(Shown("Laser(Clone)"));
+		hud.nextLevel();
+		Play.Do("wait 0.1");
+		Assert.False(Shown("Obstacle(Clone)"));
 	}
 
 	[Fact]
