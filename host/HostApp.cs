@@ -22,8 +22,6 @@ public static class HostApp
 		MenuScenes.Register();
 		LanderScene.Register();
 		GameScenes.Register();
-		LayerMask.SetLayerName(8, "Platform");
-		LayerMask.SetLayerName(9, "Killers");
 		Application.isEditor = false;
 		ServerUrl = DefaultServerUrl;
 
