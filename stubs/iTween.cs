@@ -5,8 +5,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInExpo, easeOutExpo, easeInOutExpo, easeOutBack }
-    public enum LoopType { none, loop, pingPong }
+    public enum EaseType { linear, easeOutQuad, easeInExpo, easeOutExpo, easeInOutExpo, easeOutBack }
+    public enum LoopType { none, loop }
 
     enum Kind { Move, Rotate, Shake, Value }
 
@@ -37,8 +37,7 @@ public class iTween : MonoBehaviour
     public static void Stop(GameObject target)
     {
         if (target == null) return;
-        foreach (iTween t in target.GetComponentsInChildren<iTween>(true))
-            if (t.gameObject == target) t.Kill();
+        foreach (iTween t in target.GetComponents<iTween>()) t.Kill();
     }
 
     static void Launch(GameObject target, Hashtable args, Kind kind)
@@ -122,8 +121,7 @@ public class iTween : MonoBehaviour
         if (loop != LoopType.none && time > 0f)
         {
             elapsed -= time;
-            if (loop == LoopType.pingPong) { Vector3 swap = from; from = to; to = swap; }
-            else Apply(0f);
+            Apply(0f);
             return;
         }
         Kill();
@@ -174,9 +172,7 @@ public class iTween : MonoBehaviour
     {
         switch (type)
         {
-            case EaseType.easeInQuad: return t * t;
             case EaseType.easeOutQuad: return t * (2f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
             case EaseType.easeInExpo: return t <= 0f ? 0f : Pow(2f, 10f * (t - 1f));
             case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Pow(2f, -10f * t);
             case EaseType.easeInOutExpo:

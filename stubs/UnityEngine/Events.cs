@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 	{
 		internal List<Delegate> calls = new List<Delegate>();
 
-		public void RemoveAllListeners() { calls.Clear(); }
-
 		// A copy keeps the listeners, as a copied object keeps its saved ones.
 		internal UnityEventBase Clone()
 		{
@@ -27,7 +25,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
 	}
 
@@ -35,7 +32,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
 	}
 
@@ -43,7 +39,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { calls.Remove(call); }
 		public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in calls.ToArray()) a(arg0, arg1); }
 	}
 }

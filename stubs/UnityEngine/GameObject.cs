@@ -161,7 +161,5 @@ namespace UnityEngine
 			get => on;
 			set { if (on == value) return; on = value; if (go != null) EngineLoop.Refresh(go); }
 		}
-
-		public bool isActiveAndEnabled => on && go.activeInHierarchy;
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Abs(float f) => Math.Abs(f);
@@ -112,20 +111,6 @@ namespace UnityEngine
 		// Z first, then X, then Y, as the engine does.
 		public static Quaternion Euler(float x, float y, float z) => Axis(y, Vector3.up) * Axis(x, Vector3.right) * Axis(z, Vector3.forward);
 		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1);
-				if (Mathf.Abs(sx) > 0.9999f)
-					return new Vector3(Deg((float)Math.Asin(sx)), Deg(Mathf.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z))), 0);
-				return new Vector3(Deg((float)Math.Asin(sx)), Deg(Mathf.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))), Deg(Mathf.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
-			}
-			set => this = Euler(value);
-		}
-
-		static float Deg(float r) { float d = r * Mathf.Rad2Deg % 360f; return d < 0 ? d + 360f : d; }
 
 		public static Quaternion Inverse(Quaternion q)
 		{

@@ -47,11 +47,11 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
 
+		// Only the "Horizontal" axis, from the arrow keys.
 		public static float GetAxis(string axisName) =>
-			axisName == "Horizontal" ? Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A) :
-			axisName == "Vertical" ? Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S) : 0f;
+			axisName == "Horizontal" ? Held(KeyCode.RightArrow) - Held(KeyCode.LeftArrow) : 0f;
 
-		static float Held(KeyCode a, KeyCode b) => held.Contains(a) || held.Contains(b) ? 1f : 0f;
+		static float Held(KeyCode key) => held.Contains(key) ? 1f : 0f;
 
 		internal static void BeginFrame()
 		{
@@ -77,7 +77,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static void SetInt(string key, int value) => values[key] = value;
 		public static void SetFloat(string key, float value) => values[key] = value;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteAll() => values.Clear();
 		public static Dictionary<string, object> All() => new Dictionary<string, object>(values);
 	}

@@ -109,7 +109,6 @@ namespace UnityEngine
 		public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
 		public void SetFloat(string name, float value) => values[name] = value;
 		public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0f;
-		public void SetTrigger(string name) => values[name] = true;
 		internal override void Cloned() => values = new Dictionary<string, object>(values);
 	}
 

@@ -22,11 +22,8 @@ namespace UnityEngine
 		public Vector3 position { get => parentT == null ? lp : parentT.position + lp; set => lp = parentT == null ? value : value - parentT.position; }
 		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Quaternion rotation { get => parentT == null ? lr : parentT.rotation * lr; set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localScale { get => ls; set => ls = value; }
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
 		public void SetParent(Transform p) => SetParent(p, true);

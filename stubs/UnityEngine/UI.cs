@@ -49,14 +49,13 @@ namespace UnityEngine.UI
 		public bool isOn { get => state; set { if (state == value) return; state = value; onValueChanged.Invoke(value); } }
 	}
 
-	// value is kept between minValue and maxValue; a change fires onValueChanged.
+	// value is kept between 0 and maxValue; a change fires onValueChanged.
 	public class Slider : Selectable
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged = new SliderEvent();
-		float min, max = 1f, current;
+		float max = 1f, current;
 
-		public float minValue { get => min; set { min = value; this.value = current; } }
 		public float maxValue { get => max; set { max = value; this.value = current; } }
 
 		public float value
@@ -64,7 +63,7 @@ namespace UnityEngine.UI
 			get => current;
 			set
 			{
-				var v = Mathf.Clamp(value, min, max);
+				var v = Mathf.Clamp(value, 0f, max);
 				if (v == current) return;
 				current = v;
 				onValueChanged.Invoke(v);
