@@ -105,6 +105,7 @@ public static class HostApp
 					var target = Find(name);
 					string[] call = rest.Split(' ', 2, System.StringSplitOptions.RemoveEmptyEntries);
 					if (target == null || call.Length == 0) { output.WriteLine(target == null ? "no active object: " + name : "send OBJECT METHOD [ARG]"); return true; }
+					if (!EngineCalls(target, call[0])) { output.WriteLine(call[0] + " is neither a context menu item nor an animation event"); return true; }
 					target.SendMessage(call[0], call.Length > 1 ? call[1] : null);
 					break;
 				case "closead":
@@ -121,6 +122,15 @@ public static class HostApp
 			output.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
 		}
 		return true;
+	}
+
+	// What the engine calls by name: a [ContextMenu] item, or one of the scenes' animation events.
+	static readonly string[] AnimationEvents = { "Pato.PatoyEndAnimation", "Elly.EllyEndAnimation" };
+
+	static bool EngineCalls(GameObject target, string method)
+	{
+		return target.GetComponents<MonoBehaviour>().Any(c => AnimationEvents.Contains(c.GetType().Name + "." + method)
+			|| c.GetType().GetMethods().Any(m => m.Name == method && m.IsDefined(typeof(ContextMenu), true)));
 	}
 
 	static float Number(string text)

@@ -167,6 +167,9 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 		Play.Do("click ButtonBuy");
 		Assert.Equal(0, PlayerPrefs.GetInt("premium"));
 		Assert.NotNull(Play.Find("ButtonBuy"));
+		Play.Do("send Home Successs");
+		Assert.Equal(0, PlayerPrefs.GetInt("premium"));
+		Assert.NotNull(Play.Find("ButtonBuy"));
 
 		Play.Get<Home>("Home").Successs(new Product("remove_ads"));
 		Assert.Equal(1, PlayerPrefs.GetInt("premium"));
