@@ -302,7 +302,7 @@ public static class GameScenes
 
 		var pocoyo = Thing("Pocoyo", null, -290, Floor0 + 15, 20, 30);
 		pocoyo.tag = "Player";
-		// A jump (force 4500 for a 1/60 s frame) rises 45 in about 1 s: Pato's jumps, 1.1 s apart, land in between.
+		// A jump (force 4500 for a 1/60 s frame) rises 45 in about 1 s; Pato's (5500) rise 67 in about 1.2 s.
 		Kit.Body(pocoyo, RigidbodyType2D.Dynamic, 36).mass = 0.42f;
 		pocoyo.AddComponent<Animator>();
 		var groundCheck = Kit.Obj("GroundCheck", pocoyo.transform, 0, -15);

@@ -7,7 +7,7 @@ using Kit = SceneKit;
 // Holding one arrow for about 0.75 s hops to the next platform; much longer lands too hard.
 public static class LanderScene
 {
-	const float Gravity = 0.3f, RocketForce = 0.07f, StartForce = 1f, Cant = 35f;
+	const float Gravity = 0.3f, RocketForce = 4.2f, StartForce = 1f, Cant = 35f;
 
 	public static void Register()
 	{

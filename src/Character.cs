@@ -425,18 +425,18 @@ public class Character : MonoBehaviour
         {
             // Stages are stacked 405 units apart; each change moves them all up one slot so the
             // next stage sits at y = 0.
-            iTween.MoveTo(level1, iTween.Hash("y", -405, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad));
-            iTween.MoveTo(level2, iTween.Hash("y", 0, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad));
-            iTween.MoveTo(level3, iTween.Hash("y", 405, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad));
+            iTween.MoveTo(level1, iTween.Hash("y", -405, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad));
+            iTween.MoveTo(level2, iTween.Hash("y", 0, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad));
+            iTween.MoveTo(level3, iTween.Hash("y", 405, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad));
         }
         else
         {
-            iTween.MoveTo(level2, iTween.Hash("y", -405, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad));
-            iTween.MoveTo(level3, iTween.Hash("y", 0, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad));
+            iTween.MoveTo(level2, iTween.Hash("y", -405, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad));
+            iTween.MoveTo(level3, iTween.Hash("y", 0, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad));
         }
         // The character moves back to its start point at the same time; FinishPrepareNewLevel runs
         // when that tween ends.
-        iTween.MoveTo(gameObject, iTween.Hash("x", initialPosition.x, "y", initialPosition.y, "islocal", false, "time", 2f, "easyType", iTween.EaseType.easeOutQuad, "oncomplete", "FinishPrepareNewLevel", "oncompletetarget", gameObject));
+        iTween.MoveTo(gameObject, iTween.Hash("x", initialPosition.x, "y", initialPosition.y, "islocal", false, "time", 2f, "easetype", iTween.EaseType.easeOutQuad, "oncomplete", "FinishPrepareNewLevel", "oncompletetarget", gameObject));
         if (level == 2)
         {
             SoundsManager.GetComponent<Sounds>().PlayAudio(nextLevelAudio, false);
@@ -549,7 +549,7 @@ public class Character : MonoBehaviour
     private void JumpPato()
     {
         SoundsManager.GetComponent<Sounds>().PlayAudio(jumpPatoAudio, false);
-        rigidBody.AddForce(new Vector2(0f, jumpForce));
+        rigidBody.AddForce(new Vector2(0f, jumpPatoForce));
         pato.GetComponent<Animator>().SetBool("Jump",true);
         Invoke("ResetJumpPato", 0.1f);
     }
@@ -600,7 +600,8 @@ public class Character : MonoBehaviour
             DeactivateElly();
             ellyMode = false;
             elly.SetActive(false);
-            increasePoints(50);
+            if (!pato.gameObject.activeSelf)
+                increasePoints(50);
             patoMode = true;
             GetComponent<SpriteRenderer>().enabled = false;
             pato.SetActive(true);
@@ -624,11 +625,11 @@ public class Character : MonoBehaviour
             if (!elly.gameObject.activeSelf)
             {
                 SoundsManager.GetComponent<Sounds>().PlayAudio(ellyPowerUp, false);
+                increasePoints(50);
             }
             DeactivatePato();
             patoMode = false;
             pato.SetActive(false);
-            increasePoints(50);
             ellyMode = true;
             GetComponent<SpriteRenderer>().enabled = false;
             elly.SetActive(true);
@@ -889,12 +890,12 @@ public class Character : MonoBehaviour
         SoundsManager.GetComponent<Sounds>().PlayAudio(fallAudio, false);
         // A short 40 unit hop up before the fall; FinishFallCharacter then drops the character to
         // y = -170.
-        iTween.MoveTo(gameObject, iTween.Hash("y", transform.position.y + 40, "islocal", true, "time", 0.7f, "easyType", iTween.EaseType.easeOutQuad, "oncomplete", "FinishFallCharacter", "oncompletetarget",gameObject));
+        iTween.MoveTo(gameObject, iTween.Hash("y", transform.position.y + 40, "islocal", true, "time", 0.7f, "easetype", iTween.EaseType.easeOutQuad, "oncomplete", "FinishFallCharacter", "oncompletetarget",gameObject));
         reduceLife();
     }
 
     private void FinishFallCharacter() {
-        iTween.MoveTo(gameObject, iTween.Hash("y", -170, "islocal", false, "time", 2.5f, "easyType", iTween.EaseType.easeOutQuad));
+        iTween.MoveTo(gameObject, iTween.Hash("y", -170, "islocal", false, "time", 2.5f, "easetype", iTween.EaseType.easeOutQuad));
     }
 
     private void reduceLife()

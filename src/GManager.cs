@@ -69,6 +69,7 @@ public class GManager : MonoBehaviour {
     public void DoResetGame()
     {
         CurrentFuel = MaxFuelTime;
+        FuelMeter.value = CurrentFuel;
         // Respawns at the spawn point of the last soft landing. Each chunk must list as many spawn
         // points as platforms, so that a platform number also indexes CharPositions.
         Character.transform.position = CharPositions[CurrentPlatform].position;

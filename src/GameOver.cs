@@ -111,8 +111,8 @@ public class GameOver : MonoBehaviour {
 		}
 		else
 		{
-			// Blocks a second submit while the request is out; only CloseBadWordsWarning turns it
-			// back on.
+			// Blocks a second submit while the request is out; the reply turns it back on, except
+			// for the bad-word warning, which CloseBadWordsWarning closes.
 			sendButton.interactable = false;
 			BadWordsWarning.SetActive(false);
 		
@@ -144,6 +144,7 @@ public class GameOver : MonoBehaviour {
 			ConnectionManager.instance.GetUrl("sql.php"), form,
 			delegate(string text, string error)
 			{
+				sendButton.interactable = true;
 				if(string.IsNullOrEmpty(error))
 				{
 					Hashtable table = text.hashtableFromJson();
@@ -151,8 +152,8 @@ public class GameOver : MonoBehaviour {
 					if(table != null)
 					{
 						// Status 1 moves to Ranking and 2 shows the bad-word warning. Other
-						// statuses, a non-object reply or a network error change nothing on
-						// screen, and the send button stays disabled.
+						// statuses, a non-object reply or a network error only enable the send
+						// button again.
 						int status = int.Parse(table["status"].ToString());
 												
 						if(status == 1)
@@ -162,6 +163,7 @@ public class GameOver : MonoBehaviour {
 						}
 						else if(status == 2)
 						{
+							sendButton.interactable = false;
 							BadWordsWarning.SetActive(true);
 						}
 					}

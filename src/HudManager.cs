@@ -193,7 +193,7 @@ public class HudManager : MonoBehaviour
 			}
 		}
 
-		int random = Random.Range (0, levelsToUse.Count - 1);
+		int random = Random.Range (0, levelsToUse.Count);
 		int levelToReturn = levelsToUse [random];
 		levelsToUse.RemoveAt (random);
 		return levelToReturn;

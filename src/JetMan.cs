@@ -104,15 +104,15 @@ public class JetMan : MonoBehaviour {
     public void PushLeftRocket()
     {
         Debug.DrawRay(LeftRocket.position, LeftRocket.localToWorldMatrix.GetColumn(0), Color.magenta);
-        // Applied as an impulse once per Update, so the thrust per second grows with the frame
-        // rate.
-        _rb2d.AddForceAtPosition(LeftRocket.localToWorldMatrix.GetColumn(0) * RocketForce * -1, LeftRocket.position, ForceMode2D.Impulse);
+        // Applied as an impulse once per Update, scaled by the frame time so RocketForce is the
+        // thrust per second at any frame rate.
+        _rb2d.AddForceAtPosition(LeftRocket.localToWorldMatrix.GetColumn(0) * RocketForce * Time.deltaTime * -1, LeftRocket.position, ForceMode2D.Impulse);
     }
 
     public void PushRightRocket()
     {
         Debug.DrawRay(RightRocket.position, RightRocket.localToWorldMatrix.GetColumn(0), Color.magenta);
-        _rb2d.AddForceAtPosition(RightRocket.localToWorldMatrix.GetColumn(0) * RocketForce * -1, RightRocket.position, ForceMode2D.Impulse);
+        _rb2d.AddForceAtPosition(RightRocket.localToWorldMatrix.GetColumn(0) * RocketForce * Time.deltaTime * -1, RightRocket.position, ForceMode2D.Impulse);
     }
 
     public void KillPlayer()

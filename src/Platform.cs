@@ -100,7 +100,7 @@ public class Platform : MonoBehaviour
                         iTween.Stop(this.gameObject);
                         iTween.RotateAdd(this.LeftPieceBlock, iTween.Hash("z", -80, "time", .3f, "delay", .05f, "easetype", iTween.EaseType.easeOutBack));
                         iTween.RotateAdd(this.RightPieceBlock, iTween.Hash("z", 80, "time", .3f, "delay", .05f, "easetype", iTween.EaseType.easeOutBack));
-                        iTween.MoveTo(this.gameObject, iTween.Hash("y", this.gameObject.transform.position.y - 10, "islocal", true, "time", 4f, "easyType", iTween.EaseType.linear, "delay", .1f, "oncomplete", "FinishFallBreakablePlatform", "oncompletetarget", this.gameObject));
+                        iTween.MoveTo(this.gameObject, iTween.Hash("y", this.gameObject.transform.position.y - 10, "islocal", true, "time", 4f, "easetype", iTween.EaseType.linear, "delay", .1f, "oncomplete", "FinishFallBreakablePlatform", "oncompletetarget", this.gameObject));
 
                         this.isTweening = true;
                     }
@@ -251,14 +251,15 @@ public class Platform : MonoBehaviour
 
     void FinishRotate()
     {
-        // Be aware that an all-zero quaternion is not the identity rotation.
-        this.player.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+        this.player.transform.localRotation = Quaternion.identity;
         this.particlesMovement.Stop();
+        this.manager.CreatePlatform();
         Destroy(this.gameObject);
     }
 
     void FinishFallBreakablePlatform()
     {
+        this.manager.CreatePlatform();
         Destroy(this.gameObject);
     }
 
@@ -308,7 +309,7 @@ public class Platform : MonoBehaviour
     {
         this.SoundsManager.GetComponent<Sounds>().PlayAudio(this.itemFallAudio, false);
 
-        iTween.MoveTo(this.playerBoots, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easyType", iTween.EaseType.easeOutQuad));
+        iTween.MoveTo(this.playerBoots, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easetype", iTween.EaseType.easeOutQuad));
         this.Invoke("FinishTakeOffBoots", .3f);
 
         this.particlesMovement.Stop();
@@ -317,6 +318,7 @@ public class Platform : MonoBehaviour
     void FinishTakeOffBoots()
     {
         this.playerBoots.SetActive(false);
+        this.isTweening = false;
     }
 
     void TakeRoberto()
@@ -325,24 +327,27 @@ public class Platform : MonoBehaviour
 
         this.SoundsManager.GetComponent<Sounds>().PlayAudio(this.itemFallAudio, false);
 
-        iTween.MoveTo(this.robertoInsidePlayer, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easyType", iTween.EaseType.easeOutQuad));
+        iTween.MoveTo(this.robertoInsidePlayer, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easetype", iTween.EaseType.easeOutQuad));
+        this.isTweening = false;
     }
 
     void TakeSuperPocoyo()
     {
-        this.superPocoyo.SetActive(true);
+        this.superPocoyo.SetActive(false);
         this.player.GetComponent<SpriteRenderer>().enabled = true;
         this.superPocoyoInsidePocoyo.SetActive(false);
 
         this.particlesMovement.Stop();
+        this.isTweening = false;
     }
 
     void FallRocket()
     {
         this.SoundsManager.GetComponent<Sounds>().PlayAudio(this.itemFallAudio, false);
 
-        iTween.MoveTo(this.pocoyoInsideRocket, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easyType", iTween.EaseType.easeOutQuad));
+        iTween.MoveTo(this.pocoyoInsideRocket, iTween.Hash("y", -15, "islocal", true, "time", 5f, "easetype", iTween.EaseType.easeOutQuad));
         this.player.GetComponent<SpriteRenderer>().enabled = true;
+        this.isTweening = false;
     }
 
     void Update()

@@ -309,6 +309,37 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Assert.InRange(made[2][0].position.y - made[1][1].position.y, 0.5f, 1.5f);
 	}
 
+	// Jump, after the countdown: the player drops onto a platform that carries the named item.
+	static GameObject LandOn(string item)
+	{
+		Play.Start("--scene", "Juego2", "--seed", "1");
+		PlayerPrefs.SetInt("tutorialPocoJump", 1);
+		Play.Do("scene Juego2", "wait 3.1");
+		var platform = Play.Find("Platforms").transform.GetChild(3).gameObject;
+		platform.GetComponent<SpriteRenderer>().enabled = item != "BreakableBlock";
+		platform.transform.Find(item).gameObject.SetActive(true);
+		var player = Play.Find("Player");
+		player.transform.position = platform.transform.position + new Vector3(0, 0.6f, 0);
+		player.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -3);
+		Play.Do("wait 0.1");
+		return platform;
+	}
+
+	[Fact]
+	public void PlatformsLeftByABreakOrAPowerUpAreReplaced()
+	{
+		var broken = LandOn("BreakableBlock");
+		Play.Find("Player").GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+		int count = Play.Find("Platforms").transform.childCount;
+		Play.Do("wait 4.2");
+		Assert.True(broken == null);
+		Assert.Equal(count, Play.Find("Platforms").transform.childCount);
+
+		var boots = LandOn("Boots");
+		Assert.True(Shown("Player/PlayerBoots"));
+		Assert.True(Play.Until(() => boots == null, 8));
+	}
+
 	[Fact]
 	public void PrizesScoreAHundredPlusTheSecondsLeftALostLifeClearsOnlyItsStageAndLivesLeftAddAHundredEach()
 	{
@@ -381,6 +412,16 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Assert.False(Shown("Obstacle(Clone)"));
 	}
 
+	// Steps onto the ladder at x on the floor whose top is at y, climbs once ladders can be taken
+	// again, and jumps off.
+	static void ClimbOnAndOff(GameObject pocoyo, float x, float y)
+	{
+		pocoyo.transform.position = new Vector3(x, y + 15, 0);
+		Play.Do("wait 0.8", "click ButtonUp", "wait 0.2");
+		Assert.True((bool)Field(pocoyo.GetComponent<Character>(), "laddering"));
+		Play.Do("click ReleaseVertical", "click ButtonJump", "wait 0.1");
+	}
+
 	[Fact]
 	public void BombsRollUntilFrozenAndPowerUpsSwapTheCharacterUntilTheirAnimationsEnd()
 	{
@@ -395,6 +436,8 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		Play.Do("wait 0.1");
 		Assert.True(Shown("Pocoyo/Elly"));
 		Assert.Equal("50", Play.Text("ScoreText"));
+		ClimbOnAndOff(pocoyo, -150, -90);
+		Assert.Equal("50", Play.Text("ScoreText"));
 		bomb.transform.position = pocoyo.transform.position + new Vector3(16, 0, 0);
 		bomb.GetComponent<Rigidbody2D>().velocity = new Vector2(-30, 0);
 		Play.Do("wait 0.1");
@@ -407,6 +450,8 @@ public class GameTests : IClassFixture<ScoreServerFixture>
 		pocoyo.transform.position = Play.Find("PowerUp2").transform.position;
 		Play.Do("wait 0.1");
 		Assert.True(Shown("Pocoyo/Pato"));
+		Assert.Equal("100", Play.Text("ScoreText"));
+		ClimbOnAndOff(pocoyo, 150, 0);
 		Assert.Equal("100", Play.Text("ScoreText"));
 		Play.Do("send Pato PatoyEndAnimation");
 		Assert.False(Shown("Pocoyo/Pato"));

@@ -226,7 +226,7 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 	}
 
 	[Fact]
-	public void AnUnreachableServerComesBackAsAnErrorAndLeavesGameOverAsItIs()
+	public void AnUnreachableServerComesBackAsAnErrorAndLetsTheNickBeSentAgain()
 	{
 		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		probe.Start();
@@ -239,7 +239,7 @@ public class MenuTests : IClassFixture<ScoreServerFixture>
 		Assert.True(Play.Until(() => error != null));
 		Assert.NotEmpty(error);
 		Assert.True(Play.Scene("GameOver"));
-		Assert.False(Play.Get<Button>("ButtonSend").interactable);
+		Assert.True(Play.Get<Button>("ButtonSend").interactable);
 	}
 
 	string Scores(string game)

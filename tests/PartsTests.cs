@@ -40,6 +40,26 @@ public class PartsTests
 		Assert.Equal(manager.transform.GetChild(0).GetComponent<ChunkData>().CharPositions[1].position.x + 4.03f, Camera.main.transform.position.x, 3);
 	}
 
+	// A rocket held for half a second in the air, at the given number of frames.
+	static float Thrust(int frames)
+	{
+		var manager = Lander();
+		var body = manager.Character.GetComponent<Rigidbody2D>();
+		manager.Character.transform.position += new Vector3(0, 3, 0);
+		Play.Do("hold RightArrow");
+		body.velocity = Vector2.zero;
+		for (int i = 0; i < frames; i++) EngineLoop.Frame(0.5f / frames);
+		return body.velocity.x;
+	}
+
+	[Fact]
+	public void RocketThrustPerSecondIsTheSameAtAnyFrameRate()
+	{
+		float slow = Thrust(15);
+		Assert.True(slow > 0.5f);
+		Assert.Equal(slow, Thrust(60), 3);
+	}
+
 	[Fact]
 	public void FuelDrainsToZeroAndALandingRefillsItAndAddsToTheCombo()
 	{
@@ -156,6 +176,11 @@ public class PartsTests
 		ads.ShowRewardBasedVideo();
 		Assert.True(MobileAds.CloseAd());
 		Assert.Equal(new object[] { "banner", "loaded", "open", "close", "loaded", "reward:1", "video closed" }, calls.ToArray());
+		// With no video loaded, iOS is not paused.
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		ads.ShowRewardBasedVideo();
+		Application.platform = RuntimePlatform.Android;
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -188,7 +213,7 @@ public class PartsTests
 	[InlineData(160, 728, 89, Utils.TypeDevice.TD_Smartphone)]
 	[InlineData(320, 1456, 180, Utils.TypeDevice.TD_Tablet)]
 	[InlineData(320, 1455, 180, Utils.TypeDevice.TD_Smartphone)]
-	[InlineData(160, 319, 50, Utils.TypeDevice.TD_Tablet)]
+	[InlineData(160, 319, 50, Utils.TypeDevice.TD_Smartphone)]
 	public void DeviceTypeComesFromTheScreenSizeInDpiUnits(float dpi, int width, int height, Utils.TypeDevice type)
 	{
 		Screen.dpi = dpi;

@@ -173,12 +173,14 @@ public class Ads
         {
           
             // Handlers come off the previous interstitial so its late events cannot fire the hooks
-            // meant for the new one.
+            // meant for the new one; then it is destroyed.
             m_Interstitial.OnAdLoaded -= this.HandleInterstitialLoaded;
             m_Interstitial.OnAdFailedToLoad -= this.HandleInterstitialFailedToLoad;
             m_Interstitial.OnAdOpening -= this.HandleInterstitialOpening;
             m_Interstitial.OnAdClosed -= this.HandleInterstitialClosed;
             m_Interstitial.OnAdLeavingApplication -= this.HandleInterstitialLeftApplication;
+
+            m_Interstitial.Destroy();
         }
 
         // Create an interstitial.
@@ -246,8 +248,9 @@ public class Ads
         if( m_VideoReward == null )
             return;
 
-        // On iOS the game is paused here; HandleRewardBasedVideoClosed sets timeScale back to 1.
-        if( Application.platform == RuntimePlatform.IPhonePlayer )
+        // On iOS the game is paused here when a video is ready to show; HandleRewardBasedVideoClosed
+        // sets timeScale back to 1.
+        if( Application.platform == RuntimePlatform.IPhonePlayer && m_VideoReward.IsLoaded() )
             Time.timeScale = 0.0f;
 
         m_VideoReward.Show();

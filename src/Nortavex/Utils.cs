@@ -33,8 +33,8 @@ namespace Nortavex
                 }
             }
 
-            // A screen too small for both sizes also counts as a tablet.
-            return TypeDevice.TD_Tablet;
+            // A screen too small for both sizes counts as a smartphone.
+            return TypeDevice.TD_Smartphone;
         }
     }
 }
