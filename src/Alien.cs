@@ -93,8 +93,8 @@ public class Alien : MonoBehaviour
 				// The player jumps to the alien's starting point before the tween pulls it up
 				// under the alien.
 				player.transform.position = initialPosition;
-				player.transform.localRotation = Quaternion.Euler(0, 0, 0);
-				player.transform.rotation = Quaternion.Euler(0, 0, 0);
+				player.transform.localRotation = Quaternion.identity;
+				player.transform.rotation = Quaternion.identity;
 				player.GetComponent<Player>().HideAlien();
 			
 				// The player sprite turns visible and its children are disabled.

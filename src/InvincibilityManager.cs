@@ -16,7 +16,7 @@ public class InvincibilityManager : MonoBehaviour
         iTween.Stop(gameObject);
         invincibilityTimes = 0;
         invincibilityPlayer.SetActive(true);
-        invincibilityPlayer.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
+        invincibilityPlayer.GetComponent<SpriteRenderer>().color = Color.white;
         CancelInvoke();
         Invoke("blinkInvincibility", 10);
     }

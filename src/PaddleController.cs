@@ -25,7 +25,7 @@ public class PaddleController : MonoBehaviour
 	{
 		if (Input.GetMouseButton(0)) {
 			float x = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
-			float left = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x;
+			float left = Camera.main.ScreenToWorldPoint(Vector3.zero).x;
 			float right = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x;
 			float halfWidth = GetComponent<SpriteRenderer>().bounds.size.x / 2;
 			x = Mathf.Clamp(x, left + halfWidth, right - halfWidth);

@@ -206,7 +206,7 @@ public class PlatformManager : MonoBehaviour
 
         // The chance of a moving platform grows with height. For example, at player y 400 it is
         // 0.4, and it is capped at 0.8 from y 800.
-        this.randomValue = Mathf.Max(0f, Mathf.Min((player.transform.position.y - 0f) / (1000f - 0f), 0.8f));
+        this.randomValue = Mathf.Max(0f, Mathf.Min(player.transform.position.y / 1000f, 0.8f));
 
         if (Random.value <= randomValue)
         {
@@ -215,7 +215,7 @@ public class PlatformManager : MonoBehaviour
 
         // The chance of a breakable block reaches 1 at y 200, so from there every eligible
         // platform gets one extra breakable block 0.5 above it.
-        this.randomValue = Mathf.Max(0f, Mathf.Min((player.transform.position.y - 0f) / (200f - 0f), 1f));
+        this.randomValue = Mathf.Max(0f, Mathf.Min(player.transform.position.y / 200f, 1f));
         if (canPlaceBreakableBlock == true && Random.value <= randomValue)
         {
             this.spawnPosition.y += 0.5f;
@@ -230,7 +230,7 @@ public class PlatformManager : MonoBehaviour
             var breaking_block = platform.transform.Find("BreakableBlock");
             breaking_block.gameObject.SetActive(true);
 
-            this.randomValue = Mathf.Max(0f, Mathf.Min((player.transform.position.y - 0f) / (1000f - 0f), 0.8f));
+            this.randomValue = Mathf.Max(0f, Mathf.Min(player.transform.position.y / 1000f, 0.8f));
 
             if (Random.value < randomValue)
             {
