@@ -61,7 +61,7 @@ public class BackgroundManager : MonoBehaviour
 		// at 44 to 640.
 		elementPosition.y = elementPosition.y+4;
 		
-        GameObject newObject = (GameObject)Instantiate(decorationObject, elementPosition, Quaternion.identity);
+        GameObject newObject = Instantiate(decorationObject, elementPosition, Quaternion.identity);
         newObject.SetActive(true);
 		
 		// Parenting comes last so the next element's child count includes this one.
@@ -87,7 +87,7 @@ public class BackgroundManager : MonoBehaviour
 			elementPosition.y = elementPosition.y+4;
 			
 		// Space elements get a random rotation. Their two sides meet at x 0 with no gap.
-		GameObject newObject = (GameObject)Instantiate(decorationObject, elementPosition, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
+		GameObject newObject = Instantiate(decorationObject, elementPosition, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
 		newObject.SetActive(true);
 		
 		newObject.transform.SetParent(backgroundContainer);

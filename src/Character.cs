@@ -138,8 +138,8 @@ public class Character : MonoBehaviour
         touch_right = -1;
 
         // Integer division drops the fraction; 180 seconds shows as 03:00 and 75 seconds as 01:15.
-        int minutes = Mathf.FloorToInt(totalTime / 60);
-        int seconds = Mathf.RoundToInt(totalTime % 60);
+        int minutes = totalTime / 60;
+        int seconds = totalTime % 60;
 
         timerText.text = minutes.ToString("00") + ":" + seconds.ToString("00"); 
 
@@ -177,8 +177,8 @@ public class Character : MonoBehaviour
     }
 
     private void Timer() {
-        int minutes = Mathf.FloorToInt(totalTime / 60);
-        int seconds = Mathf.RoundToInt(totalTime % 60);
+        int minutes = totalTime / 60;
+        int seconds = totalTime % 60;
 
         timerText.text = minutes.ToString("00")+":"+seconds.ToString("00");
         if (totalTime == 0)

@@ -38,7 +38,7 @@ public class Home : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
-		var adsManager = SAdsManager.GetInstance();
+		SAdsManager.GetInstance();
 	}
 
 	void Start()

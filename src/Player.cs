@@ -79,23 +79,23 @@ public class Player : MonoBehaviour
 							rowNamePosition.x = screenPoint.x-3;
 							// Quotes are trimmed before parsing, and integer division drops the
 							// last digit, so 457 and 450 both give 45.
-							rowNamePosition.y = int.Parse(score.ToString().Trim(new char[]{'"'}))/10;
+							rowNamePosition.y = int.Parse(score.Trim(new char[]{'"'}))/10;
 							// Only one marker is placed per height. When two scores share a
 							// height, the one listed first by the server keeps it.
 							for (int x = 0; x < positions.Count && exists; x++) {
-								if (positions[x] == int.Parse(score.ToString().Trim(new char[]{'"'}))/10) {
+								if (positions[x] == int.Parse(score.Trim(new char[]{'"'}))/10) {
 									exists = false;
 								}
 							}
 							if (exists) {
-								positions.Add(int.Parse(score.ToString().Trim(new char[]{'"'}))/10);
+								positions.Add(int.Parse(score.Trim(new char[]{'"'}))/10);
 
-								GameObject namePlaceObject = Instantiate(namePlace, rowNamePosition, Quaternion.identity) as GameObject;
+								GameObject namePlaceObject = Instantiate(namePlace, rowNamePosition, Quaternion.identity);
 								namePlaceObject.SetActive(true);
 
 								namePlaceObject.transform.SetParent(namePlace.transform.parent);
 								string nick = ((values ["parameters"] as ArrayList) [i] as Hashtable) [("nick")].ToString().ToUpper();
-								namePlaceObject.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = nick.ToString().Trim(new char[]{'"'});
+								namePlaceObject.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text = nick.Trim(new char[]{'"'});
 							}
 						}
 					}

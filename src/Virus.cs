@@ -15,7 +15,7 @@ public class Virus : MonoBehaviour {
 
     void SpawnBomb()
     {
-        GameObject bomb = Instantiate(bombOrigin, bombOrigin.transform.parent) as GameObject;
+        GameObject bomb = Instantiate(bombOrigin, bombOrigin.transform.parent);
         bomb.gameObject.SetActive(true);
         this.GetComponent<Animator>().SetBool("Open", true);
         Invoke("ResetAnimator", 0.2f);
